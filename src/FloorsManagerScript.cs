@@ -79,14 +79,13 @@ public class FloorsManagerScript : MonoBehaviour
         GameScript.DoorsEntered++;
         GameScript.MainGame.UIManager.DoorsEnteredText.text = GameScript.DoorsEntered.ToString();
 
-        transform.GetChild(CurrentFloorNum - 1).gameObject.SetActive(false);
         Debug.Log("UP");
 
-        // A jump that would pass floor 10 leaves the number unchanged, but the current floor was
-        // already hidden, so no floor is active. For example, from floor 8, GoUp(3) would need
-        // floor 11.
+        // A jump that would pass floor 10 leaves the player on the current floor, still shown. For
+        // example, from floor 8, GoUp(3) would need floor 11.
         if (CurrentFloorNum + numFloors <= 10)
         {
+            transform.GetChild(CurrentFloorNum - 1).gameObject.SetActive(false);
             CurrentFloorNum += numFloors;
             transform.GetChild(CurrentFloorNum - 1).gameObject.SetActive(true);
             GameScript.MainGame.UIManager.FloorNumText.text = "FLOOR " + CurrentFloorNum;
