@@ -48,7 +48,7 @@ public class Scene
         JoyStickScript joyStick = Add<JoyStickScript>("Input", canvas);
         joyStick.JoyStick = new GameObject("JoyStick", typeof(RectTransform));
         joyStick.JoyStick.transform.parent = joyStick.transform;
-        ((RectTransform)joyStick.JoyStick.transform).rect = new Rect { width = 200, height = 200 };
+        ((RectTransform)joyStick.JoyStick.transform).rect = new Rect { width = 200 };
         joyStick.Stick = Make("Stick", joyStick.JoyStick);
 
         UIScript ui = canvas.AddComponent<UIScript>();

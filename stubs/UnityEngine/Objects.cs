@@ -149,7 +149,6 @@ namespace UnityEngine
     public struct Rect
     {
         public float width;
-        public float height;
     }
 
     /// <summary>
