@@ -16,18 +16,12 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
 
         /// <summary>
-        /// A type that derives from Transform, such as RectTransform, becomes the object's transform.
+        /// A Transform type given, such as RectTransform, becomes the object's transform.
         /// </summary>
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name, Type transformType = null)
         {
             this.name = name;
-            Type transformType = components.FirstOrDefault(t => typeof(Transform).IsAssignableFrom(t)) ?? typeof(Transform);
-            transform = (Transform)AddComponent(transformType);
-
-            foreach (Type type in components.Where(t => t != transformType))
-            {
-                AddComponent(type);
-            }
+            transform = (Transform)AddComponent(transformType ?? typeof(Transform));
         }
 
         public Transform transform { get; }
