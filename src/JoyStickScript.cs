@@ -86,12 +86,12 @@ public class JoyStickScript : MonoBehaviour
     }
 
     /// <summary>
-    /// True while a finger is tracked; callers must check this before the getters below, because
-    /// they read touch 0.
+    /// True while a finger is tracked and a touch is still down; callers must check this before the
+    /// getters below, because they read touch 0.
     /// </summary>
     public bool IsMoving()
     {
-        return bJoyStickShown;
+        return bJoyStickShown && Input.touchCount > 0;
     }
 
     /// <summary>
