@@ -25,12 +25,14 @@ public class OptionMenuScript : MonoBehaviour
         // the new value is off.
         SoundNotIcon.SetActive(SaveLoadScript.SoundOption);
         SaveLoadScript.SoundOption = !SaveLoadScript.SoundOption;
+        SaveLoadScript.Save();
     }
 
     public void MusicToggle()
     {
         MusicNotIcon.SetActive(SaveLoadScript.MusicOption);
         SaveLoadScript.MusicOption = !SaveLoadScript.MusicOption;
+        SaveLoadScript.Save();
 
         if (SaveLoadScript.MusicOption)
         {

@@ -282,14 +282,13 @@ public class GameTests : IDisposable
     [Fact]
     public void ANewLaunchKeepsTheSettingsAndRecords()
     {
-        scene.Tap("accept");
-        scene.Tap("options");
-        scene.Tap("sound");
-        scene.Tap("close-options");
-        scene.Tap("play");
+        Play();
         TakeDoor("GoDown");
         UI.GameOver();
         string time = UI.LowestTime_Time.text;
+        // After the last save of the run, so only the toggle's own save keeps it.
+        scene.Tap("options");
+        scene.Tap("sound");
 
         Launch();
 
