@@ -32,6 +32,10 @@ public class MusicManagerScript : MonoBehaviour
             // default music is already on from the menu.
             if (CompletedMusic.isPlaying)
             {
+                // A fade to the completed music that is still running would undo this one, so it
+                // stops, and the fade back starts from full completed volume.
+                StopAllCoroutines();
+                CompletedMusic.volume = 1;
                 DefaultMusic.volume = 0;
                 DefaultMusic.Play();
                 StartCoroutine(FadeCompletedToDefault());

@@ -223,13 +223,8 @@ public class GameTests : IDisposable
         Finger(500, 500);
         Finger(600, 500, 10);
         UI.GameOver();
-
-        for (int frame = 0; frame < 120; frame++)
-        {
-            Engine.Frame();
-        }
-
-        Assert.False(UI.Music.DefaultMusic.isPlaying);
+        // A quick tap, while the music still fades to the completed track.
+        Finger(500, 500, 10);
         Assert.True(scene.Tap("play"));
 
         Assert.False(UI.FinalTime.gameObject.activeInHierarchy);
@@ -238,7 +233,9 @@ public class GameTests : IDisposable
         Assert.Equal(0, GameScript.GameTime);
         Assert.Equal(Player.StartingPosition, Player.transform.position);
         Assert.True(Player.EyeL.activeSelf && Player.gameObject.activeSelf);
-        Assert.True(UI.Music.DefaultMusic.isPlaying);
+        Finger(500, 500, 120);
+        Assert.True(UI.Music.DefaultMusic.isPlaying && UI.Music.DefaultMusic.volume >= 1);
+        Assert.False(UI.Music.CompletedMusic.isPlaying);
     }
 
     [Fact]

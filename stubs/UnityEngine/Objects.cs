@@ -79,6 +79,7 @@ namespace UnityEngine
     {
         internal bool awoken;
         internal bool started;
+        readonly List<IEnumerator> routines = new List<IEnumerator>();
 
         /// <summary>
         /// Runs the routine up to its first yield now; the frames resume it, one step each.
@@ -87,8 +88,15 @@ namespace UnityEngine
         {
             if (routine.MoveNext())
             {
+                routines.Add(routine);
                 Engine.routines.Add(routine);
             }
+        }
+
+        public void StopAllCoroutines()
+        {
+            Engine.routines.RemoveAll(routines.Contains);
+            routines.Clear();
         }
     }
 
