@@ -79,7 +79,6 @@ namespace UnityEngine
     {
         internal bool awoken;
         internal bool started;
-        readonly List<IEnumerator> routines = new List<IEnumerator>();
 
         /// <summary>
         /// Runs the routine up to its first yield now; the frames resume it, one step each.
@@ -88,15 +87,13 @@ namespace UnityEngine
         {
             if (routine.MoveNext())
             {
-                routines.Add(routine);
-                Engine.routines.Add(routine);
+                Engine.routines.Add((this, routine));
             }
         }
 
         public void StopAllCoroutines()
         {
-            Engine.routines.RemoveAll(routines.Contains);
-            routines.Clear();
+            Engine.routines.RemoveAll(running => running.owner == this);
         }
     }
 
@@ -161,7 +158,7 @@ namespace UnityEngine
     {
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<BoxCollider2D> colliders = new List<BoxCollider2D>();
-        internal static readonly List<IEnumerator> routines = new List<IEnumerator>();
+        internal static readonly List<(MonoBehaviour owner, IEnumerator routine)> routines = new List<(MonoBehaviour, IEnumerator)>();
         static List<(BoxCollider2D, BoxCollider2D)> touching = new List<(BoxCollider2D, BoxCollider2D)>();
 
         /// <summary>
@@ -240,11 +237,11 @@ namespace UnityEngine
                 }
             }
 
-            foreach (IEnumerator routine in routines.ToList())
+            foreach ((MonoBehaviour owner, IEnumerator routine) running in routines.ToList())
             {
-                if (!routine.MoveNext())
+                if (!running.routine.MoveNext())
                 {
-                    routines.Remove(routine);
+                    routines.Remove(running);
                 }
             }
 
