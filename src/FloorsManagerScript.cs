@@ -105,7 +105,6 @@ public class FloorsManagerScript : MonoBehaviour
     {
         // Random.Range with int arguments excludes the upper bound, so any child index from 0 to
         // childCount - 1 can be picked.
-        Transform marker = DoorMarkers.GetChild(Random.Range(0, DoorMarkers.childCount));
-        return marker;
+        return DoorMarkers.GetChild(Random.Range(0, DoorMarkers.childCount));
     }
 }

@@ -206,8 +206,7 @@ public class PlayerScript : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D other)
     {
-        string tag = other.gameObject.tag;
-        switch (tag)
+        switch (other.gameObject.tag)
         {
             case "Door":
                 {
